@@ -60,8 +60,22 @@ namespace FenveDex.Views
             await Share.RequestAsync(shareTitle);
         }
 
-        private void cmdChangePassword_Clicked(object sender, EventArgs e)
+        private async void cmdChangePassword_Clicked(object sender, EventArgs e)
         {
+            var password = await DisplayPromptAsync(AppName, "Enter your new password");
+            // A cancelled prompt answers null and nothing is sent; offline, nothing is sent either.
+            if (password != null && Connectivity.NetworkAccess == NetworkAccess.Internet)
+            {
+                try
+                {
+                    var response = await _client.GetStringAsync(AppLink + $"?act=changepassword&reg={Preferences.Get("username", "-")}&pass={Uri.EscapeDataString(password)}");
+                    await DisplayAlert(AppName, response, "OK");
+                }
+                catch (Exception ex)
+                {
+                    await DisplayAlert("General Error!  ", ex.Message + "", "Ok");
+                }
+            }
         }
 
         private async void cmdLogout_Clicked(object sender, EventArgs e)

@@ -27,7 +27,7 @@ namespace FenveDex.Views {
         }
         
         private async void dashBoardList_FlowItemTapped(object sender, ItemTappedEventArgs e) {
-            RegistrationModel act = (RegistrationModel)e.Item;
+            StudentResultsModel act = (StudentResultsModel)e.Item;
         }
         
         private async void cmdMyAccount_Clicked(object sender, EventArgs e) {
