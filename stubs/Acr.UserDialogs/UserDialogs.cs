@@ -20,7 +20,7 @@ namespace Acr.UserDialogs
 
     public class UserDialogs : IUserDialogs
     {
-        public static IUserDialogs Instance { get; set; } = new UserDialogs();
+        public static IUserDialogs Instance { get; } = new UserDialogs();
 
         static Page CurrentPage => Application.Current.MainPage.Navigation.NavigationStack.Last();
 

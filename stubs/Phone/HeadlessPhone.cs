@@ -43,7 +43,6 @@ namespace Phone
         public string Start() => Run(() =>
         {
             var app = new App();
-            Application.Current = app;
             navigation = (NavigationPage)app.MainPage;
             navigation.IsPlatformEnabled = true;
             navigation.Pushed += (sender, e) => Show(e.Page);
