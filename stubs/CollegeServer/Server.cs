@@ -88,11 +88,16 @@ namespace CollegeServer
                         ("bal", Rows("ledger", reg).Sum(Signed).ToString("N0", Invariant))) });
                 case "feesledger":
                     int balance = 0;
-                    return Json(Rows("ledger", reg).OrderBy(r => (DateTime)r["transactionDate"]).Select(r => With(r,
-                        ("dr_amount", Signed(r) > 0 ? Signed(r).ToString("N0", Invariant) : ""),
-                        ("cr_amount", Signed(r) < 0 ? (-Signed(r)).ToString("N0", Invariant) : ""),
-                        ("formated_date", ((DateTime)r["transactionDate"]).ToString("dd/MM/yyyy", Invariant)),
-                        ("curr_balance", (balance += Signed(r)).ToString("N0", Invariant)))).ToList());
+                    return Json(Rows("ledger", reg).OrderBy(r => (DateTime)r["transactionDate"]).Select(r =>
+                    {
+                        var amount = Signed(r);
+                        balance += amount;
+                        return With(r,
+                            ("dr_amount", amount > 0 ? amount.ToString("N0", Invariant) : ""),
+                            ("cr_amount", amount < 0 ? (-amount).ToString("N0", Invariant) : ""),
+                            ("formated_date", ((DateTime)r["transactionDate"]).ToString("dd/MM/yyyy", Invariant)),
+                            ("curr_balance", balance.ToString("N0", Invariant)));
+                    }).ToList());
                 case "reghistory":
                     return Json(Rows("registrations", reg));
                 case "SemesterRegistration":

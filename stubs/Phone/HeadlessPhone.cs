@@ -71,14 +71,15 @@ namespace Phone
                     return Run(() => ((IMenuItemController)item).Activate());
                 case "pick" when target is Picker picker:
                     return Run(() => picker.SelectedIndex = index);
-                case "tap" when target is ListView list && index < Items(list).Count:
-                    var view = Items(list)[index];
-                    return Run(() => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view));
+                case "tap" when target is ListView list:
+                    var view = Items(list).ElementAtOrDefault(index);
+                    if (view != null)
+                        return Run(() => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view));
+                    break;
                 case "back":
                     return Run(() => navigation.SendBackButtonPressed());
-                default:
-                    return $"(no such command or element here: {line})\n";
             }
+            return $"(no such command or element here: {line})\n";
         }
 
         public void Dispose()
