@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
@@ -27,9 +28,9 @@ namespace FenveDex
 
                 try
                 {
-                    uriString = MobileConfig.LoginAPILink + string.Format("?Username={0}&Password={1}", Uri.EscapeDataString(txtUserName.Text ?? ""), Uri.EscapeDataString(txtPassword.Text ?? ""));
-
-                    var content = await _client.GetStringAsync(uriString);
+                    uriString = MobileConfig.LoginAPILink;
+                    var credentials = new FormUrlEncodedContent(new Dictionary<string, string> { { "Username", txtUserName.Text ?? "" }, { "Password", txtPassword.Text ?? "" } });
+                    var content = await (await _client.PostAsync(uriString, credentials)).EnsureSuccessStatusCode().Content.ReadAsStringAsync();
 
                     if (content != "Denied")
                     {

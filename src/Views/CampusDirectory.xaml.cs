@@ -14,6 +14,8 @@ namespace FenveDex.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CampusDirectory : ContentPage
     {
+        HttpClient httpClient = new HttpClient();
+
         public CampusDirectory()
         {
             InitializeComponent();
@@ -51,8 +53,6 @@ namespace FenveDex.Views
 
         protected async System.Threading.Tasks.Task DirectoryDataLoader()
         {
-            var httpClient = new HttpClient();
-
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 try

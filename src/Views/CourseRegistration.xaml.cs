@@ -97,6 +97,7 @@ namespace FenveDex.Views
                     }
                     else
                     {
+                        RefreshSummary();
                         await DisplayAlert(MobileConfig.AppName, "Sorry, No course units registered", "OK");
                     }
                 }
@@ -132,11 +133,11 @@ namespace FenveDex.Views
             }
              
             var result = await DisplayActionSheet("Course Units [Tap to Register]", "Cancel", "", myCourses);
-            if (result != "Cancel" && result != null)
+            if (result != "Cancel" && result != null && result.StartsWith("[] "))
             {
                 using (UserDialogs.Instance.Loading("Registering Course..."))
                 {
-                    await AddCourse(result.ToString().Substring(3, 6));
+                    await AddCourse(result.Substring(3, result.IndexOf(" | ") - 3));
                     await CoursesDataLoader();
                 }
             }
@@ -172,6 +173,10 @@ namespace FenveDex.Views
                             tempStr.Add("[] " + myData[x].courseID + " | " + myData[x].course_name + " (By " + myData[x].emp_name + ")");
                         }
                         myCourses = tempStr.ToArray();
+                    }
+                    else
+                    {
+                        myCourses = new string[] { "No Courses Available" };
                     }
                 }
                 catch (Exception ex)

@@ -13,6 +13,8 @@ namespace FenveDex.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Enquiry : ContentPage
     {
+        HttpClient httpClient = new HttpClient();
+
         public Enquiry()
         {
             InitializeComponent();
@@ -62,7 +64,6 @@ namespace FenveDex.Views
 
         protected async Task SendEnquiry()
         {
-            HttpClient httpClient = new HttpClient();
             // When offline nothing is sent and no message is shown; the loading dialog simply
             // closes.
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)

@@ -14,6 +14,8 @@ namespace FenveDex.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FeesLedger : ContentPage
     {
+        HttpClient httpClient = new HttpClient();
+
         public FeesLedger()
         {
             InitializeComponent();
@@ -53,8 +55,6 @@ namespace FenveDex.Views
 
         protected async System.Threading.Tasks.Task FeesDataLoader()
         {
-            var httpClient = new HttpClient();
-
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 String MyURI = "-";

@@ -68,7 +68,8 @@ namespace FenveDex.Views
             {
                 try
                 {
-                    var response = await _client.GetStringAsync(AppLink + $"?act=changepassword&reg={Preferences.Get("username", "-")}&pass={Uri.EscapeDataString(password)}");
+                    var newPassword = new FormUrlEncodedContent(new Dictionary<string, string> { { "pass", password } });
+                    var response = await (await _client.PostAsync(AppLink + $"?act=changepassword&reg={Preferences.Get("username", "-")}", newPassword)).EnsureSuccessStatusCode().Content.ReadAsStringAsync();
                     await DisplayAlert(AppName, response, "OK");
                 }
                 catch (Exception ex)

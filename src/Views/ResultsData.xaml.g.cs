@@ -84,6 +84,7 @@ namespace FenveDex.Views {
                         && (c.semester == int.Parse(txtSemester.SelectedItem.ToString())))).ToList();
                 lv_resultsList.FlowItemsSource = vResults;
                 double credit_units = 0;
+                lbl_gpa.Text = "***";
                 for (int i = 0, cnt = vResults.Count; i < cnt; i++) {
                     credit_units += vResults[i].CreditUnits;
                     lbl_gpa.Text = vResults[i].gpa.ToString();

@@ -12,6 +12,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -60,18 +61,20 @@ namespace CollegeServer
                 {
                     return;
                 }
-                var reply = Encoding.UTF8.GetBytes(Answer(context.Request.Url.AbsolutePath, context.Request.QueryString));
+                var form = HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd());
+                var reply = Encoding.UTF8.GetBytes(Answer(context.Request.Url.AbsolutePath, context.Request.QueryString, form));
                 context.Response.ContentType = "text/plain; charset=utf-8";
                 context.Response.OutputStream.Write(reply);
                 context.Response.Close();
             }
         }
 
-        string Answer(string path, NameValueCollection query)
+        /// <summary>Passwords come in the posted form (the body), never in the address.</summary>
+        string Answer(string path, NameValueCollection query, NameValueCollection form)
         {
             if (path == "/COOPERP/Mobile/Loginaspx.aspx")
                 return (string)data["students"].FirstOrDefault(s =>
-                    (string)s["regno"] == query["Username"] && (string)s["password"] == query["Password"])?["regno"] ?? "Denied";
+                    (string)s["regno"] == form["Username"] && (string)s["password"] == form["Password"])?["regno"] ?? "Denied";
             if (path != "/API/mobileapi.aspx")
                 return $"Unknown action: {path}";
             string reg = query["reg"], acad = query["acad"], sem = query["sem"];
@@ -162,9 +165,9 @@ namespace CollegeServer
                 case "changepassword":
                     if (student == null)
                         return $"There is no student {reg}.";
-                    if (string.IsNullOrEmpty(query["pass"]))
+                    if (string.IsNullOrEmpty(form["pass"]))
                         return "The new password must not be empty.";
-                    student["password"] = query["pass"];
+                    student["password"] = form["pass"];
                     return "Your password has been changed.";
                 default:
                     return $"Unknown action: {query["act"]}";

@@ -65,7 +65,10 @@ namespace FenveDex.Tests
             Assert.Contains("GRADE POINT AVERAGE:\n3.45", screen);
             // A tapped result is cast to the row type the list holds: the app stays on the page.
             Assert.Contains("RESULTS CENTRE", Phone.Do("tap lv_resultsList 0"));
-            Assert.DoesNotContain("[0]", Phone.Do("pick txtStudyYear 2"));
+            // A semester without results shows no rows and not the GPA of the one shown before.
+            var empty = Phone.Do("pick txtStudyYear 2");
+            Assert.DoesNotContain("[0]", empty);
+            Assert.Contains("GRADE POINT AVERAGE:\n***", empty);
         }
 
         [Fact]
@@ -90,11 +93,16 @@ namespace FenveDex.Tests
             Assert.Contains("Course CSC313 (Mobile Computing) is now registered", Phone.Do("[] CSC313 | Mobile Computing (By Ms. Ruth Achieng)"));
             Assert.Contains("[2] CSC313 | Mobile Computing | REGULAR", Phone.Do("OK"));
             Do("click cmdAddNew", "[] CSC314 | Research Methods (By Dr. Kato Musoke)", "OK");
-            // Nothing is left on offer, so the page keeps its last list and CSC314 can be picked again.
-            Assert.Contains("Course CSC314 is already registered", Do("click cmdAddNew", "[] CSC314 | Research Methods (By Dr. Kato Musoke)"));
-            Assert.Contains("Course CSC311 has been removed", Do("OK", "tap lv_resultsList 0", "Yes"));
+            // Nothing is left on offer: the sheet says so, and picking that line registers nothing.
+            Assert.Contains("[No Courses Available] [Cancel]", Phone.Do("click cmdAddNew"));
+            Assert.StartsWith("== NORRELOR Mobile ==", Phone.Do("No Courses Available"));
+            Assert.Contains("Course CSC311 has been removed", Do("tap lv_resultsList 0", "Yes"));
             Assert.StartsWith("== NORRELOR Mobile ==", Phone.Do("OK"));
             Assert.DoesNotContain("CSC311", Phone.Do("OK"));
+            // Removing the last course empties the list.
+            Do("tap lv_resultsList 0", "Yes", "OK", "tap lv_resultsList 0", "Yes", "OK");
+            Assert.Contains("Sorry, No course units registered", Do("tap lv_resultsList 0", "Yes", "OK"));
+            Assert.DoesNotContain("[0]", Phone.Do("OK"));
         }
 
         [Fact]
