@@ -1,27 +1,23 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 namespace FenveDex.Views {
     using Acr.UserDialogs;
-    using DLToolkit.Forms.Controls;
     using FenveDex.Libraries;
     using FenveDex.Models;
     using Newtonsoft.Json;
     using System.Net.Http;
     using System.Threading.Tasks;
     using System.Linq;
-    using System;
     using Xamarin.Essentials;
     
     
-    public partial class ResultsData : global::Xamarin.Forms.ContentPage {
+    public partial class ResultsData : ContentPage {
         
         private HttpClient _client = new HttpClient();
         
         public ResultsData() {
-            this.InitializeComponent();
+            InitializeComponent();
             txtStudyYear.SelectedIndex = 0;
             txtSemester.SelectedIndex = 0;
         }
@@ -49,7 +45,7 @@ namespace FenveDex.Views {
         }
         
         protected async override void OnAppearing() {
-            using (var progressbar = UserDialogs.Instance.Loading("Loading...", null, null, true, null)) {
+            using (UserDialogs.Instance.Loading("Loading...", null, null, true, null)) {
                 await ResultsDataLoader();
                 RefreshSummary();
             }
@@ -57,12 +53,12 @@ namespace FenveDex.Views {
         }
         
         protected async Task ResultsDataLoader() {
-            if (Xamarin.Essentials.Connectivity.NetworkAccess == Xamarin.Essentials.NetworkAccess.Internet) {
+            if (Connectivity.NetworkAccess == NetworkAccess.Internet) {
                 string link = "-";
                 try {
-                    link = string.Concat(MobileConfig.AppLink, string.Format("?act=studresults&reg={0}", Preferences.Get("username", "-")));
+                    link = MobileConfig.AppLink + string.Format("?act=studresults&reg={0}", Preferences.Get("username", "-"));
                     string json = await _client.GetStringAsync(link);
-                    if ((json != "[]")) {
+                    if (json != "[]") {
                         Preferences.Set("results_data", json);
                         RefreshSummary();
                     }
@@ -70,8 +66,8 @@ namespace FenveDex.Views {
                         await DisplayAlert(MobileConfig.AppName, "A problem occurred. Please try Again ", "OK");
                     }
                 }
-                catch (Exception _e) {
-                    await DisplayAlert("General Error!  ", _e.Message, "Ok");
+                catch (Exception ex) {
+                    await DisplayAlert("General Error!  ", ex.Message, "Ok");
                 }
             }
         }
@@ -79,18 +75,15 @@ namespace FenveDex.Views {
         private void RefreshSummary() {
             try {
                 var results_data = Preferences.Get("results_data", "[]");
-                List<StudentResultsModel> vResults = new List<StudentResultsModel>(JsonConvert.DeserializeObject<List<StudentResultsModel>>(results_data));
-                vResults = vResults.Where(c => ((c.studyyear == int.Parse(txtStudyYear.SelectedItem.ToString()))
+                var results = JsonConvert.DeserializeObject<List<StudentResultsModel>>(results_data).Where(c => ((c.studyyear == int.Parse(txtStudyYear.SelectedItem.ToString()))
                         && (c.semester == int.Parse(txtSemester.SelectedItem.ToString())))).ToList();
-                lv_resultsList.FlowItemsSource = vResults;
-                double credit_units = 0;
+                lv_resultsList.FlowItemsSource = results;
                 lbl_gpa.Text = "***";
-                for (int i = 0, cnt = vResults.Count; i < cnt; i++) {
-                    credit_units += vResults[i].CreditUnits;
-                    lbl_gpa.Text = vResults[i].gpa.ToString();
+                foreach (var result in results) {
+                    lbl_gpa.Text = result.gpa.ToString();
                 }
             }
-            catch (Exception _ex) {
+            catch (Exception) {
             }
         }
         
