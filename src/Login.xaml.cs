@@ -20,7 +20,7 @@ namespace FenveDex
             InitializeComponent();
         }
 
-        protected async Task Verificication()
+        protected async Task Verification()
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -86,7 +86,7 @@ namespace FenveDex
         {
             using (UserDialogs.Instance.Loading("Authenticating..."))
             {
-                await Verificication();
+                await Verification();
             }
         }
     }
