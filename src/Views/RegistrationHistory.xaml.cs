@@ -23,17 +23,17 @@ namespace FenveDex.Views
         private async void dashBoardList_FlowItemTapped(object sender, ItemTappedEventArgs e) 
         {
 
-            var REG = (RegistrationModel)e.Item;
+            var registration = (RegistrationModel)e.Item;
             var action = await DisplayActionSheet("Registration Options","Cancel", "" ,"Semester Registration", "Course Registration");
             if (action == "Course Registration")
             {
-                await Navigation.PushAsync(new CourseRegistration(REG.acad_year,REG.semester.ToString(), REG.studyyear.ToString()));
+                await Navigation.PushAsync(new CourseRegistration(registration.acad_year,registration.semester.ToString(), registration.studyyear.ToString()));
             }
             else if (action == "Semester Registration") 
             {
                 using (UserDialogs.Instance.Loading("Registering...", null, null, true)) 
                 {
-                    await Register(REG.acad_year, REG.semester.ToString());
+                    await Register(registration.acad_year, registration.semester.ToString());
                 } 
             }
         }
@@ -63,15 +63,15 @@ namespace FenveDex.Views
 
         async void cmdShare_Clicked(object sender, EventArgs e)
         {
-            var subject = "";
+            var appLink = "";
             if (DeviceInfo.Platform.ToString() == "Android")
             {
-                subject = "https://play.google.com/store/apps/details?id=com.talvonia.norrelor_mobile";
+                appLink = "https://play.google.com/store/apps/details?id=com.talvonia.norrelor_mobile";
             }
 
             var request = new ShareTextRequest
             {
-                Uri = subject,
+                Uri = appLink,
                 Title = "Share NORRELOR Mobile App",
                 Text = "Download the latest latest NORRELOR Mobile App and experience next generation digital campus"
             };
@@ -83,13 +83,13 @@ namespace FenveDex.Views
         {
             using (UserDialogs.Instance.Loading("Loading...", null, null, true))
             {
-                await ResultsDataLoader();
+                await RegistrationDataLoader();
                 RefreshList();
             }
             base.OnAppearing();
         }
 
-        protected async System.Threading.Tasks.Task ResultsDataLoader() 
+        protected async System.Threading.Tasks.Task RegistrationDataLoader() 
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -117,10 +117,9 @@ namespace FenveDex.Views
         {
             try
             {
-                var currrentData = JsonConvert.DeserializeObject<List<RegistrationModel>>(Preferences.Get("reg_data", "[]"));
+                var currentData = JsonConvert.DeserializeObject<List<RegistrationModel>>(Preferences.Get("reg_data", "[]"));
 
-                var currentAcList = new List<RegistrationModel>(currrentData);
-                lv_reghistory.FlowItemsSource = currentAcList;
+                lv_reghistory.FlowItemsSource = new List<RegistrationModel>(currentData);
             }
             catch (Exception ex)
             {
