@@ -34,7 +34,7 @@ namespace FenveDex.Views
         {
             // The loading dialog is disposed only after the fetch and any alert it raises have
             // completed.
-            using (_ = UserDialogs.Instance.Loading("Loading...", null, null, true))
+            using (UserDialogs.Instance.Loading("Loading...", null, null, true))
             {
                 await ProfileDataLoader();
             }
@@ -51,13 +51,13 @@ namespace FenveDex.Views
                 playStoreUrl = "https://play.google.com/store/apps/details?id=com.talvonia.norrelor_mobile";
             }
 
-            var shareTitle = new ShareTextRequest
+            var request = new ShareTextRequest
             {
                 Uri = playStoreUrl,
                 Title = "Share NORRELOR Mobile App",
                 Text = "Download the latest latest NORRELOR Mobile App and experience next generation digital campus",
             };
-            await Share.RequestAsync(shareTitle);
+            await Share.RequestAsync(request);
         }
 
         private async void cmdChangePassword_Clicked(object sender, EventArgs e)
@@ -74,7 +74,7 @@ namespace FenveDex.Views
                 }
                 catch (Exception ex)
                 {
-                    await DisplayAlert("General Error!  ", ex.Message + "", "Ok");
+                    await DisplayAlert("General Error!  ", ex.Message, "Ok");
                 }
             }
         }
@@ -96,13 +96,13 @@ namespace FenveDex.Views
             // Offline, nothing is fetched or refreshed, not even from the cache.
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
-                string webViewSource = "-";
+                string uriString = "-";
                 try
                 {
                     // Before sign-in "username" is absent and "-" is sent as the registration
                     // number.
-                    webViewSource = AppLink + $"?act=studdata&reg={Preferences.Get("username", "-")}";
-                    var response = await _client.GetStringAsync(webViewSource);
+                    uriString = AppLink + $"?act=studdata&reg={Preferences.Get("username", "-")}";
+                    var response = await _client.GetStringAsync(uriString);
 
                     // The server answers "[]" when the username has no profile; that reply is not
                     // cached, so any earlier profile stays on the device.
@@ -117,7 +117,7 @@ namespace FenveDex.Views
                 }
                 catch (Exception ex)
                 {
-                    await DisplayAlert("General Error!  ", ex.Message + "", "Ok");
+                    await DisplayAlert("General Error!  ", ex.Message, "Ok");
                 }
                 // Runs after a failed or denied fetch too, so the cached profile is still
                 // displayed.
@@ -134,7 +134,7 @@ namespace FenveDex.Views
                 List<StudentModel> sm = JsonConvert.DeserializeObject<List<StudentModel>>(Preferences.Get("userprofile_data", "[]"));
                 // With several records each one overwrites the labels, so the last record is the
                 // one shown.
-                foreach (var m in new List<StudentModel>(sm))
+                foreach (var m in sm)
                 {
                     txt_stud_no.Text = m.entryno;
                     txt_regno.Text = m.regno;
@@ -145,7 +145,7 @@ namespace FenveDex.Views
             }
             catch (Exception ex)
             {
-                DisplayAlert("Display Error! ", ex.Message + $"Data Problem", "Ok");
+                DisplayAlert("Display Error! ", ex.Message + "Data Problem", "Ok");
             }
         }
     }
