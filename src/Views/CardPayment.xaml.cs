@@ -2,12 +2,7 @@ using System;
 using Xamarin.Essentials;
 using Acr.UserDialogs;
 using Xamarin.Forms;
-using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
-using System;
-using Xamarin.Forms;
-using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace FenveDex.Views
 {
@@ -49,11 +44,11 @@ namespace FenveDex.Views
 				// Cancelling returns the "Cancel" label, which matches neither branch, so the page
 				// stays put. The chn query value picks the carrier: 3 opens the MTN page, 2 opens
 				// the Airtel page.
-				if(mobilemoney.ToString()=="MTN Mobile money")
+				if(mobilemoney=="MTN Mobile money")
 				{
 					await Navigation.PushAsync(new WebsiteViewer("https://www.schoolpay.co.ug/payfees/default/get-student?chn=3", "SchoolPay MTN"));
 
-				}else if(mobilemoney.ToString()=="Airtel Money")
+				}else if(mobilemoney=="Airtel Money")
 				{
 					await Navigation.PushAsync(new WebsiteViewer("https://www.schoolpay.co.ug/payfees/default/get-student?chn=2", "SchoolPay AIRTEL"));
 

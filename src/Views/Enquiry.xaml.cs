@@ -54,7 +54,7 @@ namespace FenveDex.Views
         async void cmdSubmit_Clicked(System.Object sender, System.EventArgs e)
         {
             // Disposing the dialog hides the loading indicator once the send finishes.
-            using (var dialog = UserDialogs.Instance.Loading("Loading...", null, null, true, null))
+            using (UserDialogs.Instance.Loading("Loading...", null, null, true, null))
             {
                 await SendEnquiry();
             }
@@ -81,7 +81,7 @@ namespace FenveDex.Views
                 }
                 catch (Exception ex)
                 {
-                    await DisplayAlert("General Error!  ", "" + ex.Message, "Ok");
+                    await DisplayAlert("General Error!  ", ex.Message, "Ok");
 
                 }
             }
