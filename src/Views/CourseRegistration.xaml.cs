@@ -31,13 +31,13 @@ namespace FenveDex.Views
 
         private async void dashBoardList_FlowItemTapped(object sender, ItemTappedEventArgs e)
         {
-            CourseRegistrationModel CS = ((CourseRegistrationModel)e.Item);
+            var course = (CourseRegistrationModel)e.Item;
 
-            if (await UserDialogs.Instance.ConfirmAsync("Delete " + CS.courseID, "Delete Confirmation", "Yes", "No"))
+            if (await UserDialogs.Instance.ConfirmAsync("Delete " + course.courseID, "Delete Confirmation", "Yes", "No"))
             {
                 using (UserDialogs.Instance.Loading("Deleting..."))
                 {
-                    await RemoveCourse(CS.ID.ToString());
+                    await RemoveCourse(course.ID.ToString());
                     await CoursesDataLoader();
                 } 
             } 
@@ -69,15 +69,13 @@ namespace FenveDex.Views
             {
                 await CoursesDataLoader();
                 RefreshSummary();
-            };
+            }
             base.OnAppearing();
         }
 
         async protected System.Threading.Tasks.Task CoursesDataLoader()
         {
-            var current = Connectivity.NetworkAccess;
-
-            if (current == NetworkAccess.Internet)
+            if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 string url = "-";
 
@@ -114,8 +112,7 @@ namespace FenveDex.Views
             try
             {
                 var myData = JsonConvert.DeserializeObject<List<CourseRegistrationModel>>(Preferences.Get("coursereg_data", "[]"));
-                List<CourseRegistrationModel> results = new List<CourseRegistrationModel>(myData);
-                lv_resultsList.FlowItemsSource = results;
+                lv_resultsList.FlowItemsSource = new List<CourseRegistrationModel>(myData);
             }
             catch (Exception) { }
         }
@@ -146,9 +143,7 @@ namespace FenveDex.Views
 
         async protected System.Threading.Tasks.Task AvailableCourseLoader()
         {
-            var current = Connectivity.NetworkAccess;
-
-            if (current == NetworkAccess.Internet)
+            if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 string url = "-";
 
@@ -179,9 +174,8 @@ namespace FenveDex.Views
                         myCourses = new string[] { "No Courses Available" };
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    string temp = ex.Message ?? "";
                     await DisplayAlert("General Error!  ", "A General Error Occured. Please check and try again", "Ok");
                 }
             }
@@ -189,9 +183,7 @@ namespace FenveDex.Views
 
         async protected System.Threading.Tasks.Task AddCourse(string code)
         {
-            var current = Connectivity.NetworkAccess;
-
-            if (current == NetworkAccess.Internet)
+            if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 string url = "-";
 
@@ -202,9 +194,8 @@ namespace FenveDex.Views
                     var content = await _client.GetStringAsync(url);
                     UserDialogs.Instance.Alert(content);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    string temp = ex.Message ?? "";
                     await DisplayAlert("General Error!  ", "A General Error Occured. Please check and try again", "Ok");
                 }
             }
@@ -212,9 +203,7 @@ namespace FenveDex.Views
 
         async protected System.Threading.Tasks.Task RemoveCourse(string ID)
         {
-            var current = Connectivity.NetworkAccess;
-
-            if (current == NetworkAccess.Internet)
+            if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
                 string url = "-";
 
@@ -224,9 +213,8 @@ namespace FenveDex.Views
                     var content = await _client.GetStringAsync(url);
                     UserDialogs.Instance.Alert(content);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    string temp = ex.Message ?? "";
                     await DisplayAlert("General Error!  ", "A General Error Occured. Please check and try again", "Ok");
                 }
             }
